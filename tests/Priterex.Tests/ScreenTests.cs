@@ -40,10 +40,16 @@ namespace Priterex.Tests
             output.GetStringBuilder().Clear();
         }
 
-        private string[] Lines(params string[] ids) =>
-            output.ToString().Split(Environment.NewLine).Where(line => ids.Any(id => line.StartsWith(id + ": "))).ToArray();
+        private string[] Shown() => output.ToString().Split(Environment.NewLine);
 
-        private int Shown(string line) => output.ToString().Split(Environment.NewLine).Count(shown => shown == line);
+        private int Shown(string line) => Shown().Count(shown => shown == line);
+
+        private string[] Lines(params string[] ids) => Shown().Where(line => ids.Any(id => line.StartsWith(id + ": "))).ToArray();
+
+        /// <summary>
+        /// What the view with that id showed, in order, without the "id: " before it.
+        /// </summary>
+        private string[] Values(string id) => Lines(id).Select(line => line.Substring(id.Length + 2)).ToArray();
 
         /// <summary>
         /// Runs the UI loop until that line has been shown that many times, for 20 seconds at most.
@@ -85,14 +91,14 @@ namespace Priterex.Tests
 
             Host.Tap("playBtn");
             WaitFor("playBtn: playBtn");
-            Assert.Equal(new[] { "Piso 1", "Piso 2", "Piso 3", "Piso 2" }, Lines("spinner21").Select(line => line.Substring(11)));
-            Assert.Equal("08:01 08:02 08:03 08:04 08:05 08:06 08:00", string.Join(" ", Lines("editTextTime").Select(line => line.Substring(14))));
+            Assert.Equal(new[] { "Piso 1", "Piso 2", "Piso 3", "Piso 2" }, Values("spinner21"));
+            Assert.Equal("08:01 08:02 08:03 08:04 08:05 08:06 08:00", string.Join(" ", Values("editTextTime")));
 
             Host.Tap("button1122");
             output.GetStringBuilder().Clear();
             Host.Tap("playBtn");
             WaitFor("playBtn: playBtn");
-            Assert.Equal(new[] { "Piso 3", "Piso 4", "Piso 5", "Piso 2" }, Lines("spinner21").Select(line => line.Substring(11)));
+            Assert.Equal(new[] { "Piso 3", "Piso 4", "Piso 5", "Piso 2" }, Values("spinner21"));
         }
 
         [Fact]
@@ -133,7 +139,7 @@ namespace Priterex.Tests
             Host.Tap("playBtn");
             Host.Wait(TimeSpan.FromSeconds(2));
 
-            Assert.Equal(new[] { "Piso 2", "Piso 1" }, Lines("spinner21").Select(line => line.Substring(11)));
+            Assert.Equal(new[] { "Piso 2", "Piso 1" }, Values("spinner21"));
             Assert.Equal(new[] { "playBtn: pauseBtn", "editTextTime: 08:01", "playBtn: playBtn", "editTextTime: 08:00" },
                 Lines("playBtn", "editTextTime"));
         }
