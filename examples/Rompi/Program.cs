@@ -12,7 +12,7 @@ if (args.Length < 2)
     Console.WriteLine("Uso: Rompi.Example PROGRAMA CARPETA");
     return 1;
 }
-string codigo = File.ReadAllText(args[0]).TrimEnd();
+string codigo = File.ReadAllText(args[0]);
 
 var compiler = new Compiler();
 compiler.setCadena(codigo);

@@ -17,7 +17,7 @@ if (args.Length == 0 || typeof(SimulatorActivity).Assembly.GetType("Priterex.Dro
 
 var intent = new Intent(null, screen);
 if (args.Length > 1)
-    intent.PutExtra("code", File.ReadAllText(args[1]).TrimEnd());
+    intent.PutExtra("code", File.ReadAllText(args[1]));
 Host.StartActivity(intent);
 
 while (Host.Activities.Count > 0)

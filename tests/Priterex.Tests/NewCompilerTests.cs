@@ -37,6 +37,23 @@ namespace Priterex.Tests
                 + "WHILE hora lt 08:30 [pause 1], pause 1", Describe(tree));
         }
 
+        [Fact]
+        public void CompilesWindowsLinesEndingInNewline()
+        {
+            Assert.Equal("up 1, pause 1", Describe(Compile("inicio\r\nsube 1\r\nfin\r\n")));
+        }
+
+        [Fact]
+        public void CompilesAfterAFailedCompileOnTheSameInstance()
+        {
+            var compiler = new NewCompiler();
+            compiler.setCadena("inicio fin sube 1 fin");
+            Assert.False(compiler.compilar());
+
+            compiler.setCadena("inicio sube 1 fin");
+            Assert.True(compiler.compilar(), compiler.getErrores());
+        }
+
         [Theory]
         [InlineData("==", "eq")]
         [InlineData("!=", "neq")]
@@ -55,6 +72,7 @@ namespace Priterex.Tests
         [InlineData("sube 1 inicio fin", "3: Error se esperaba Inicio")]
         [InlineData("inicio fin sube 1 fin", "4: Error fin debe ser último")]
         [InlineData("inicio sube 1", "5: Error se esperaba instruccion o Fin")]
+        [InlineData("inicio repetir 2 sube 1 fin", "5: Error se esperaba instruccion o Fin")]
         [InlineData("inicio sube x fin", "6: Error se esperaba numero entre 1 y 10")]
         [InlineData("inicio si altura == 1 fin si fin", "6: Se esperaba valor de condición")]
         [InlineData("inicio si piso ~ 1 fin si fin", "6: Se esperaba operador")]

@@ -65,18 +65,20 @@ namespace Rompi.Service
             bool NuevoSlot = false;
             bool repetirSlot = false;
             bool finRepetir = false;
-            int vRepetir = 0;
+            int? vRepetir = null;
             int contador = 0;
 
             CadenaError = new StringBuilder();
             CadenaCodigo = new StringBuilder();
 
-            // Newlines and tabs become spaces so one Split on space separates every token. Runs of
-            // spaces leave empty tokens, which still count toward contador.
+            // Newlines, carriage returns and tabs become spaces so one Split on space separates
+            // every token. Space at either end is trimmed; runs of spaces inside leave empty
+            // tokens, which still count toward contador.
             CadenaPrograma.Replace("\n", " ");
+            CadenaPrograma.Replace("\r", " ");
             CadenaPrograma.Replace("\t", " ");
             
-            string[] Tokens = CadenaPrograma.ToString().Split(" ");
+            string[] Tokens = CadenaPrograma.ToString().Trim().Split(" ");
 
             foreach (string Token in Tokens)
             {
@@ -96,10 +98,15 @@ namespace Rompi.Service
                         // enforced.
                         if (int.TryParse(Token, out _))
                         {
+                            // A number is never the last token: the program must end at fin.
+                            if (contador == Tokens.Length - 1)
+                            {
+                                CadenaError.Append("5: Error se esperaba instruccion o Fin ");
+                                return false;
+                            }
                             // The first number after repetir is the loop count, not a command
-                            // argument. A count of 0 would leave vRepetir at 0, so the next number
-                            // would be taken as the count again.
-                            if (repetirSlot && vRepetir == 0)
+                            // argument.
+                            if (repetirSlot && vRepetir == null)
                             {
                                 vRepetir = int.Parse(Token);
                             }
@@ -118,8 +125,8 @@ namespace Rompi.Service
                     else
                     {
                         String comando = Token.ToLower();
-                        // The last token must be fin or f. For example, "i s 3" fails here at "3"
-                        // only if it is the last token, so trailing text after fin is caught too.
+                        // The last token must be fin or f. For example, "i s 3 p" fails here at "p",
+                        // so trailing text after fin is caught too.
                         if (contador == Tokens.Length - 1 && comando != "fin" && comando != "f")
                         {
                             CadenaError.Append("5: Error se esperaba instruccion o Fin ");
@@ -136,8 +143,7 @@ namespace Rompi.Service
                             {
                                 case "inicio":
                                 case "i":
-                                    // Inicio is accepted only as the very first token, including
-                                    // empty ones. A leading space makes it fail.
+                                    // Inicio is accepted only as the very first token.
                                     if (contador == 0)
                                     {
                                         StrSlotAux.Append("I");
@@ -201,7 +207,7 @@ namespace Rompi.Service
                                             StrSlot = new StringBuilder();
                                             repetirSlot = false;
                                             finRepetir = false;
-                                            vRepetir = 0;
+                                            vRepetir = null;
                                             break;
                                         }
                                         else
@@ -236,6 +242,12 @@ namespace Rompi.Service
                     }
                     contador++;
                 }
+            }
+            // A repetir still open at the end: the last fin started its close, not the program's.
+            if (repetirSlot)
+            {
+                CadenaError.Append("6: Error se esperaba instruccion o Fin Repetir ");
+                return false;
             }
             return true;
         }

@@ -19,8 +19,8 @@ namespace Rompi.Service
         private List<Instruction> instructions;
 
         /// <summary>
-        /// These are fields, not locals, so they survive into the next compilar call on the same
-        /// instance.
+        /// These are fields, not locals; makeProgram clears them at the start of each compile, so
+        /// none carries into the next compilar call on the same instance.
         /// </summary>
         private bool ExpectEnd;
         private bool ExpectElse;
@@ -78,6 +78,8 @@ namespace Rompi.Service
 
             CadenaError = new StringBuilder();
             CadenaCodigo = new StringBuilder();
+            ExpectEnd = false;
+            ExpectElse = false;
 
             int contador = 0;
 
@@ -87,9 +89,10 @@ namespace Rompi.Service
             bool IfCondition = false;
 
             CadenaPrograma.Replace("\n", " ");
+            CadenaPrograma.Replace("\r", " ");
             CadenaPrograma.Replace("\t", " ");
 
-            string[] Tokens = CadenaPrograma.ToString().Split(" ");
+            string[] Tokens = CadenaPrograma.ToString().Trim().Split(" ");
 
             foreach (string Token in Tokens)
             {
@@ -105,8 +108,8 @@ namespace Rompi.Service
                     return false;
                 }
 
-                // Checked after the last-token test, so an empty trailing token from a trailing
-                // space counts as the non-fin last token.
+                // Checked after the last-token test; the text is trimmed, so the last token is
+                // never empty.
                 if (Token.Trim().Length == 0)
                 {
                     contador++;
@@ -432,6 +435,12 @@ namespace Rompi.Service
                     }
                 }
                 contador++;
+            }
+            // A block still open at the end: the last fin started its close, not the program's.
+            if (ConditionalInstruction != null)
+            {
+                CadenaError.Append("5: Error se esperaba instruccion o Fin");
+                return false;
             }
             // Every compiled tree ends with a single pause of 1 after the last instruction.
             Instruction pauseInstruction = makeOutputInstruction("pause");

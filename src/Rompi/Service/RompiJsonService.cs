@@ -36,9 +36,10 @@ namespace Rompi.Service
             {
                 string fileContents = File.ReadAllText(filename);
                 // A file that does not parse as a Programa will throw here and abort the whole
-                // load.
+                // load. An empty file gives null and is skipped.
                 Programa programa = JsonConvert.DeserializeObject<Programa>(fileContents);
-                _programas.Add(programa);
+                if (programa != null)
+                    _programas.Add(programa);
             }
         }
 
