@@ -254,7 +254,6 @@ namespace Priterex.Droid
             this.floor = tempFloor;
             moveFloorIndicator(tempFloor);
 
-            Spinner _spinner = FindViewById<Spinner>(Resource.Id.spinner21);
                        
 
         }

@@ -84,7 +84,6 @@ namespace Rompi.Service
             int contador = 0;
 
             bool NuevoSlot = false;
-            bool repetirSlot = false;
             bool finRepetir = false;
             bool IfCondition = false;
 
@@ -210,14 +209,14 @@ namespace Rompi.Service
                         {
                             case "piso":
                             case "personas":
-                                if (!Int32.TryParse(comando, out int res))
+                                if (!Int32.TryParse(comando, out _))
                                 {
                                     CadenaError.Append("6: Se esperaba número");
                                     return false;
                                 }
                                 break;
                             case "hora":
-                                if (!DateTime.TryParse(comando, out DateTime time))
+                                if (!DateTime.TryParse(comando, out _))
                                 {
                                     CadenaError.Append("6: Se espeaba hora");
                                     return false;
