@@ -400,16 +400,16 @@ namespace Priterex.Droid
             image.ImageMatrix.GetValues(matrix);
             // Horizontal scale the ImageView applies to its drawable. It is used to find the drawn
             // width of the picture.
-            float dHeight = matrix[Android.Graphics.Matrix.MscaleX];
+            float scaleX = matrix[Android.Graphics.Matrix.MscaleX];
 
 
-            float w = image.Drawable.IntrinsicWidth * dHeight;
+            float w = image.Drawable.IntrinsicWidth * scaleX;
 
             View content = FindViewById(Resource.Id.content);
 
             // Centres the drawn image in the view. For example, a view 400 wide showing a drawable
             // 300 wide at scale 1 gives an offset of 50.
-            var leftOffset = (image.MeasuredWidth - image.Drawable.IntrinsicWidth * dHeight) / 2;
+            var leftOffset = (image.MeasuredWidth - image.Drawable.IntrinsicWidth * scaleX) / 2;
 
             // Puts the indicator's right edge 1 px left of the point 11% across the drawn image.
             // With content at 0, offset 50, drawn width 300 and indicator 20 wide, x = 0 + 50 + 33
@@ -427,16 +427,16 @@ namespace Priterex.Droid
             float[] matrix = new float[9];
 
             image.ImageMatrix.GetValues(matrix);
-            float dHeight = matrix[Android.Graphics.Matrix.MscaleY];
+            float scaleY = matrix[Android.Graphics.Matrix.MscaleY];
 
 
             // Drawn height of the floor picture after scaling.
-            float h = image.Drawable.IntrinsicHeight * dHeight;
+            float h = image.Drawable.IntrinsicHeight * scaleY;
 
             View content = FindViewById(Resource.Id.content);
 
 
-            var topOffset = (image.MeasuredHeight - image.Drawable.IntrinsicHeight * dHeight) / 2;
+            var topOffset = (image.MeasuredHeight - image.Drawable.IntrinsicHeight * scaleY) / 2;
 
             // Puts the indicator's bottom edge 47% of the way down the drawn floor picture. With
             // content 0, image top 100, offset 10, drawn height 200 and indicator 30 high, y = 0 +

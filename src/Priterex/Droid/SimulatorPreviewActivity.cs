@@ -331,15 +331,15 @@ namespace Priterex.Droid
             float[] matrix = new float[9];
 
             image.ImageMatrix.GetValues(matrix);
-            float dHeight = matrix[Android.Graphics.Matrix.MscaleX];
+            float scaleX = matrix[Android.Graphics.Matrix.MscaleX];
 
 
-            float w = image.Drawable.IntrinsicWidth * dHeight;
+            float w = image.Drawable.IntrinsicWidth * scaleX;
 
             View content = FindViewById(Resource.Id.content);
 
             // Centres the drawn image inside a view that may be wider than the picture.
-            var leftOffset = (image.MeasuredWidth - image.Drawable.IntrinsicWidth * dHeight) / 2;
+            var leftOffset = (image.MeasuredWidth - image.Drawable.IntrinsicWidth * scaleX) / 2;
 
             // The indicator's right edge sits 1 px left of the point 11% across the drawn image.
             var x = content.GetX() + leftOffset + w * 0.11 - indicatorContainer.MeasuredWidth - 1;
@@ -355,15 +355,15 @@ namespace Priterex.Droid
             float[] matrix = new float[9];
 
             image.ImageMatrix.GetValues(matrix);
-            float dHeight = matrix[Android.Graphics.Matrix.MscaleY];
+            float scaleY = matrix[Android.Graphics.Matrix.MscaleY];
 
 
-            float h = image.Drawable.IntrinsicHeight * dHeight;
+            float h = image.Drawable.IntrinsicHeight * scaleY;
 
             View content = FindViewById(Resource.Id.content);
 
 
-            var topOffset = (image.MeasuredHeight - image.Drawable.IntrinsicHeight * dHeight) / 2;
+            var topOffset = (image.MeasuredHeight - image.Drawable.IntrinsicHeight * scaleY) / 2;
 
             // The indicator's bottom edge sits 47% of the way down the drawn floor picture.
             var y = content.GetY() + image .GetY() + topOffset + (h*0.47) - indicatorContainer.MeasuredHeight;
