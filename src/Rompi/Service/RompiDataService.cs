@@ -16,8 +16,8 @@ namespace Rompi.Service
         /// Looks up one saved program by its id.
         /// </summary>
         Programa GetPrograma(int id);
-        void SavePrograma(Programa poi);
-        void DeletePrograma(Programa poi);
+        void SavePrograma(Programa programa);
+        void DeletePrograma(Programa programa);
 
     }
 }
