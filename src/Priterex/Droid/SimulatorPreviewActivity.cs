@@ -155,13 +155,13 @@ namespace Priterex.Droid
 				// Marks the screen as playing, so the spinner changes setFloor makes during the
 				// step do not reset the doors.
 				playing = true;
-                var ints = new System.Collections.Generic.List<Rompi.Model.Instruction>();
+                var instructions = new System.Collections.Generic.List<Rompi.Model.Instruction>();
 
                 // A one-instruction list runs as a single step from the floor the spinner
                 // currently shows.
-                ints.Add(compiler.makeOutputInstruction("up"));
+                instructions.Add(compiler.makeOutputInstruction("up"));
                 handlePause(false);
-                player.ejecutar(ints, time, floorInput.SelectedItemPosition + 1);
+                player.ejecutar(instructions, time, floorInput.SelectedItemPosition + 1);
                 // Each manual step moves the shown clock forward one minute, so 08:15 becomes
                 // 08:16. The player is given the time from before this step.
                 time = time.AddSeconds(60);
@@ -172,10 +172,10 @@ namespace Priterex.Droid
             FindViewById(Resource.Id.abajoBtn).Click += delegate
             {
 				playing = true;
-                var ints = new System.Collections.Generic.List<Rompi.Model.Instruction>();
-                ints.Add(compiler.makeOutputInstruction("down"));
+                var instructions = new System.Collections.Generic.List<Rompi.Model.Instruction>();
+                instructions.Add(compiler.makeOutputInstruction("down"));
                 handlePause(false);
-                player.ejecutar(ints, time, floorInput.SelectedItemPosition + 1);
+                player.ejecutar(instructions, time, floorInput.SelectedItemPosition + 1);
                 time = time.AddSeconds(60);
                 timeInput.Text = time.ToString("HH:mm");
             };
@@ -185,9 +185,9 @@ namespace Priterex.Droid
             // advances the clock one minute.
             FindViewById(Resource.Id.pausaBtn).Click += delegate
             {
-                var ints = new System.Collections.Generic.List<Rompi.Model.Instruction>();
-                ints.Add(compiler.makeOutputInstruction("pause"));
-                player.ejecutar(ints, time, floorInput.SelectedItemPosition + 1);
+                var instructions = new System.Collections.Generic.List<Rompi.Model.Instruction>();
+                instructions.Add(compiler.makeOutputInstruction("pause"));
+                player.ejecutar(instructions, time, floorInput.SelectedItemPosition + 1);
                 time = time.AddSeconds(60);
                 timeInput.Text = time.ToString("HH:mm");
             };
